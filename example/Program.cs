@@ -36,7 +36,7 @@ public static class Program
     static void Title()
     {
         MainCamera(16f / 9f);
-        Text("Title", "VERTICAL PONG STORY");
+        Text("Title", "Vertical Pong");
         var menu = Make("Menu").AddComponent<TitleMenu>();
         Button("Start", menu.OnClickStart);
         Button("Quit", menu.OnClickQuit);
