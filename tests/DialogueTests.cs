@@ -89,12 +89,13 @@ public class DialogueTests
         Play.Wait(0.15f);
         Play.Press(KeyCode.Return);
         Assert.Equal("Aoi", Play.Shown("Name"));
+        var canvas = Play.Get<CanvasGroup>("DialogueCanvas");
         Play.Until(NextShown);
         Play.Press(KeyCode.Return);
-        Assert.True(NextShown());
+        Assert.Equal(1f, canvas.alpha);
         Play.Wait(0.35f);
         Play.Press(KeyCode.Return);
-        Assert.InRange(Play.Get<CanvasGroup>("DialogueCanvas").alpha, 0f, 0.99f);
+        Assert.InRange(canvas.alpha, 0f, 0.99f);
     }
 
     [Fact]
