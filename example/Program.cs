@@ -21,11 +21,15 @@ public static class Program
         var builders = new Dictionary<string, Action>
         {
             ["Title"] = Title,
-            ["Dialogue001"] = Dialogue001,
+            ["Dialogue001"] = () => Dialogue(
+                new DialogueUI.Line { speaker = "Aoi", text = "Hi. Ready, set, go!", portrait = new Sprite("aoi") },
+                new DialogueUI.Line { speaker = "Rin", text = "First to five wins", portrait = new Sprite("rin") }),
             ["Gameplay001"] = Pong<GameManagerVertical, BallVertical, GoalTrigger>,
             ["Dialogue002"] = Dialogue002,
             ["Gameplay002"] = Pong<GameManagerVertical, BallVertical, GoalTrigger>,
-            ["Dialogue003"] = Dialogue003,
+            ["Dialogue003"] = () => Dialogue(
+                new DialogueUI.Line { speaker = "Aoi", text = "One more match.", portrait = new Sprite("aoi") },
+                new DialogueUI.Line { speaker = "Rin", text = "This ball gets faster", portrait = new Sprite("rin") }),
             ["Gameplay003"] = Pong<GameManagerVerticalSpecial, BallVerticalSpecial, GoalTriggerSpecial>,
             ["Dialogue004_Demo"] = Dialogue004,
         };
@@ -42,15 +46,11 @@ public static class Program
         Button("Quit", menu.OnClickQuit);
     }
 
-    static void Dialogue001()
+    // Dialogue001 and Dialogue003: the plain dialogue.
+    static void Dialogue(params DialogueUI.Line[] lines)
     {
         MainCamera(16f / 9f);
-        var ui = DialoguePanel<DialogueUI>(null);
-        ui.lines = new List<DialogueUI.Line>
-        {
-            new DialogueUI.Line { speaker = "Aoi", text = "Hi. Ready, set, go!", portrait = new Sprite("aoi") },
-            new DialogueUI.Line { speaker = "Rin", text = "First to five wins", portrait = new Sprite("rin") },
-        };
+        DialoguePanel<DialogueUI>(null).lines = new List<DialogueUI.Line>(lines);
     }
 
     static void Dialogue002()
@@ -64,17 +64,6 @@ public static class Program
         {
             new DialogueUIFlash.Line { speaker = "Rin", text = "Not bad.", portrait = new Sprite("rin") },
             new DialogueUIFlash.Line { speaker = "Rin", text = "Now watch this!", portrait = new Sprite("rin_angry"), flash = true },
-        };
-    }
-
-    static void Dialogue003()
-    {
-        MainCamera(16f / 9f);
-        var ui = DialoguePanel<DialogueUI>(null);
-        ui.lines = new List<DialogueUI.Line>
-        {
-            new DialogueUI.Line { speaker = "Aoi", text = "One more match.", portrait = new Sprite("aoi") },
-            new DialogueUI.Line { speaker = "Rin", text = "This ball gets faster", portrait = new Sprite("rin") },
         };
     }
 

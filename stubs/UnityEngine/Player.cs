@@ -115,7 +115,7 @@ namespace UnityEngine
                     if (key.Key == ConsoleKey.LeftArrow || key.Key == ConsoleKey.RightArrow)
                     {
                         axis = key.Key == ConsoleKey.LeftArrow ? -1f : 1f;
-                        axisUntil = now + 0.3;
+                        axisUntil = now + 0.15;
                     }
                 }
                 if (now > axisUntil) axis = 0f;
