@@ -15,7 +15,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Return,
         Space,
         Mouse0
