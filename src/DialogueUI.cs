@@ -70,7 +70,8 @@ public class DialogueUI : MonoBehaviour
         lines = sequence;
         index = -1;
         SetVisible(true);
-        ShowNext();
+        // Showing a hidden panel may already have shown line 0 through OnEnable.
+        if (index == -1) ShowNext();
     }
 
     private void OnAdvanceRequested()
@@ -150,9 +151,7 @@ public class DialogueUI : MonoBehaviour
         for (int i = 0; i < total; i++)
         {
             tmp.maxVisibleCharacters = i + 1;
-            // This reads the raw text by index, which matches the visible characters only when the
-            // text has no rich-text tags.
-            char c = tmp.text[i];
+            char c = tmp.textInfo.characterInfo[i].character;
 
             // Both half-width and full-width punctuation get the longer pause.
             if ("、。,.!？…".Contains(c.ToString()))

@@ -75,7 +75,8 @@ public class DialogueUIFlash : MonoBehaviour
         lines = sequence;
         index = -1;
         SetVisible(true);
-        ShowNext();
+        // Showing a hidden panel may already have shown line 0 through OnEnable.
+        if (index == -1) ShowNext();
     }
 
     private void OnAdvanceRequested()
@@ -160,7 +161,7 @@ public class DialogueUIFlash : MonoBehaviour
         for (int i = 0; i < total; i++)
         {
             tmp.maxVisibleCharacters = i + 1;
-            char c = tmp.text[i];
+            char c = tmp.textInfo.characterInfo[i].character;
 
             if ("、。,.!？…".Contains(c.ToString()))
             {

@@ -101,7 +101,8 @@ public class DialogueUI_Demo : MonoBehaviour
         lines = sequence;
         index = -1;
         SetVisible(true);
-        ShowNext();
+        // Showing a hidden panel may already have shown line 0 through OnEnable.
+        if (index == -1) ShowNext();
     }
 
     // 進行要求（クリック or Enter）
@@ -200,7 +201,7 @@ public class DialogueUI_Demo : MonoBehaviour
             tmp.maxVisibleCharacters = i + 1;
 
             // 句読点の“間”演出（任意）
-            char c = tmp.text[i];
+            char c = tmp.textInfo.characterInfo[i].character;
             // Punctuation waits punctuationHold instead of perChar. Realtime waits keep typing
             // going when timeScale is 0.
             if ("、。,.!？…".Contains(c.ToString()))

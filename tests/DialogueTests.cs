@@ -99,6 +99,22 @@ public class DialogueTests
     }
 
     [Fact]
+    public void StartDialogueOnAHiddenPanelBeginsAtTheFirstLine()
+    {
+        Play.Load("Dialogue004_Demo");
+        var demo = Play.Get<DialogueUI_Demo>("DialoguePanel");
+        demo.gameObject.SetActive(false);
+        demo.StartDialogue(demo.lines);
+        Assert.Equal("Rin", Play.Shown("Name"));
+
+        Play.Load("Dialogue001");
+        var plain = Play.Get<DialogueUI>("DialoguePanel");
+        plain.gameObject.SetActive(false);
+        plain.StartDialogue(plain.lines);
+        Assert.Equal("Aoi", Play.Shown("Name"));
+    }
+
+    [Fact]
     public void DemoEndingFadesTheDialogueOutAndTheImageInThenReturnsToTitle()
     {
         Play.Load("Dialogue004_Demo");

@@ -17,13 +17,22 @@ namespace TMPro
 
         public void ForceMeshUpdate()
         {
+            // No rich-text tags here: every character of the text is a visible one.
             textInfo.characterCount = text.Length;
+            textInfo.characterInfo = new TMP_CharacterInfo[text.Length];
+            for (int i = 0; i < text.Length; i++) textInfo.characterInfo[i].character = text[i];
         }
     }
 
     public class TMP_TextInfo
     {
         public int characterCount;
+        public TMP_CharacterInfo[] characterInfo;
+    }
+
+    public struct TMP_CharacterInfo
+    {
+        public char character;
     }
 
     public class TMP_Dropdown : UnityEngine.Component
