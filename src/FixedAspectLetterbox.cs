@@ -24,8 +24,7 @@ public class FixedAspectLetterbox : MonoBehaviour
     {
         cam = cam ? cam : Camera.main;
         if (!cam) return;
-        Rect r = CalcRect();
-        cam.rect = r;
+        cam.rect = CalcRect();
     }
 
     Rect CalcRect()
@@ -45,8 +44,7 @@ public class FixedAspectLetterbox : MonoBehaviour
         {
             // 縦が広い → 上下に黒帯
             float verticalPadding = 1f - (screenAspect / targetAspect);
-            float h = verticalPadding * 0.5f;
-            return new Rect(0f, h, 1f, 1f - verticalPadding);
+            return new Rect(0f, verticalPadding * 0.5f, 1f, 1f - verticalPadding);
         }
     }
 }
