@@ -55,7 +55,7 @@ public class BallVertical : MonoBehaviour
     void Serve(Vector2 dir)
     {
         // The up or down direction gets a small sideways tilt from initialDir. With (0.2, 1), an
-        // upward serve comes out at about (0.06, 1.0) before normalizing.
+        // upward serve comes out at about (0.06, 1.29) before normalizing.
         dir = (dir + initialDir.normalized * 0.3f).normalized;
         rb.linearVelocity = dir * speed;
     }
